@@ -1,4 +1,3 @@
-using SelbeRix.AsyncAssetBundle;
 using System;
 using System.Collections.Generic;
 using System.Linq;
