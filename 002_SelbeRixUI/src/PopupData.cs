@@ -25,7 +25,7 @@ namespace SelbeRix.UI {
         internal bool isClosing;
         internal bool isOpening;
         internal ModalOverlay overlay;
-        internal UIView view;
+        internal UIViewBase view;
         /// <summary>
         /// The isOpening and isClosing flags mark a transition in progress and are set by code
         /// elsewhere.
@@ -34,7 +34,7 @@ namespace SelbeRix.UI {
         internal string closeEffectTag;
         internal int sortingOrder;
 
-        internal PopupViewGroup(string key, bool isModal, UIView view) {
+        internal PopupViewGroup(string key, bool isModal, UIViewBase view) {
             this.key = key;
             this.isModal = isModal;
             this.view = view;

@@ -214,11 +214,13 @@ namespace SelbeRix.UI
         {
             string key = typeString + "." + tmplName;
 
-            // The dictionary entry is not removed on reuse, so the same instance is returned
-            // again. Two open views of one cached template therefore share a single object.
+            // The view leaves the cache when it is handed out, so a second open of the same
+            // template gets a new view rather than the one already open.
             if (cacheViews.ContainsKey(key))
             {
-                return cacheViews[key];
+                UIViewBase view = cacheViews[key];
+                cacheViews.Remove(key);
+                return view;
             }
 
             return null;
@@ -759,15 +761,15 @@ namespace SelbeRix.UI
         {
             yield return 1;
 
-            // When this is the last modal dialog, the overlay fades out and is unregistered once
-            // its exit finishes. Otherwise it is handed down to the modal dialog that will be on
-            // top next.
+            // When this is the last modal dialog, or the one below it is closing too, the overlay
+            // fades out and is unregistered once its exit finishes. Otherwise it is handed down to
+            // the modal dialog that will be on top next.
             if (dlgGroup.isModal)
             {
                 int modalDlgs = GetModalDialogCount();
-                if (modalDlgs < 2)
+                if (modalDlgs < 2 || GetModalDialogGroup(modalDlgs - 2).isClosing)
                 {
-                    dlgGroup.overlay.Exit ((overlay) => { _popupSorter.UnregisterChild(overlay.GetComponent<RectTransform>()); });
+                    dlgGroup.overlay?.Exit ((overlay) => { _popupSorter.UnregisterChild(overlay.GetComponent<RectTransform>()); });
                     dlgGroup.overlay = null;
 
                     yield return 1;
@@ -1134,6 +1136,7 @@ namespace SelbeRix.UI
         /// </summary>
         IEnumerator FinishPopupMessage(MessageData msgData)
         {
+            _messageOpening = true;
             yield return 1;
 
 			var msgInst = AddViewToLayer<MessageView>(GetLayer (LayerName.Popup), 
@@ -1142,6 +1145,7 @@ namespace SelbeRix.UI
             _popupSorter.RegisterChild(msgInst.rectTransform, PopupSortingLayer.Message);
             _popupSorter.Sort();
             messageViewList.Add(msgInst);
+            _messageOpening = false;
 
             msgInst.OnLoad(null);
 
@@ -1161,14 +1165,16 @@ namespace SelbeRix.UI
             });
         }
 
+        bool _messageOpening = false;
+
         /// <summary>
-        /// Queues the message when one is already on screen. Otherwise it is shown on the next
-        /// frame.
+        /// Queues the message when one is already on screen or on its way there. Otherwise it is
+        /// shown on the next frame.
         /// </summary>
         public void PopupMessage(string msg, string title = null, object args = null)
         {
             var message = new MessageData(msg, title, args);
-            if (messageViewList.Count > 0)
+            if (messageViewList.Count > 0 || _messageOpening)
             {
                 stackedMessageList.Add(message);
                 return;

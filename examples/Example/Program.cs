@@ -8,5 +8,6 @@ public static class Program
     public static void Main()
     {
         SdkExample.Run();
+        UiExample.Run();
     }
 }

@@ -92,13 +92,16 @@ public static class SdkExample
         Console.WriteLine("TryUseKey CAT: " + one.TryUseKey(Tiles(one.GetMapAnalytics().MapCloneInfo.GetContentInMap("CAT")[0])));
         Console.WriteLine("TryUseKey DOG: " + one.TryUseKey(Tiles(one.Hint()[0])) + " -> " + Board(one));
 
-        Console.WriteLine("== 6. shuffle and reset (level 2)");
-        var shuffled = WordDB.GetLevelInfo(2);
-        shuffled.Shuffle(0f, 0f, 50);
-        Console.WriteLine("Shuffle(0, 0, 50): " + Board(shuffled) + " death rate " + shuffled.GetMapAnalytics().DeathRate);
-        shuffled.UseKey(Tiles(shuffled.Hint()[0]));
-        shuffled.ResetMap(0f, 0f, 10);
-        Console.WriteLine("after a word, ResetMap(0, 0, 10): " + Board(shuffled) + " death rate " + shuffled.GetMapAnalytics().DeathRate);
+        Console.WriteLine("== 6. shuffle (level 1) and reset (level 2)");
+        var shuffled = WordDB.GetLevelInfo(1);
+        shuffled.Shuffle(0f, 0f, 100);
+        Console.WriteLine("Shuffle(0, 0, 100): " + Board(shuffled) + " death rate " + shuffled.GetMapAnalytics().DeathRate);
+        shuffled.Shuffle(1f, 1f, 100);
+        Console.WriteLine("Shuffle(1, 1, 100): " + Board(shuffled) + " death rate " + shuffled.GetMapAnalytics().DeathRate);
+        var reset = WordDB.GetLevelInfo(2);
+        reset.UseKey(Tiles(reset.Hint()[0]));
+        reset.ResetMap(0f, 0f, 10);
+        Console.WriteLine("after FISH, ResetMap(0, 0, 10): " + Board(reset) + " death rate " + reset.GetMapAnalytics().DeathRate);
 
         Console.WriteLine("== 7. map analysis (level 2)");
         var result = WordDB.GetLevelInfo(2).GetMapAnalytics();

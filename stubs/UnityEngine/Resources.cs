@@ -15,5 +15,12 @@ namespace UnityEngine
                 return (T)(Object)new TextAsset(File.ReadAllBytes(file));
             return null;
         }
+
+        /// <summary>
+        /// Nothing is loaded that could be freed.
+        /// </summary>
+        public static void UnloadUnusedAssets()
+        {
+        }
     }
 }

@@ -1,0 +1,6 @@
+namespace SelbeRix.UI
+{
+    public class HudView : UIViewBase
+    {
+    }
+}
