@@ -191,10 +191,10 @@ public class CellBgController3 : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Checks three neighbours in a fixed order, and each one's index picks its flag. The diagonal
-	/// is always index 1 (HasTopLeft). For TopRight, index 0 is the cell above and index 2 the cell
-	/// to the right, so flag names follow position in the list, not direction. For example, left
-	/// and top full with the diagonal empty gives HasLeft | HasTop = 5.
+	/// Checks three neighbours in a fixed order, and each one's index picks its flag: index 0 is the
+	/// side neighbour (HasLeft), 1 the diagonal (HasTopLeft) and 2 the vertical one (HasTop), so flag
+	/// names follow position in the list, not direction. For example, left and top full with the
+	/// diagonal empty gives HasLeft | HasTop = 5.
 	/// </summary>
 	private CellBgController3.CornerDetail GetCornerDetail(int i, int j, int[,] tempCalcArray, CellBgController3.CornerPos pos)
 	{
@@ -210,9 +210,9 @@ public class CellBgController3 : MonoBehaviour
 			break;
 		case CellBgController3.CornerPos.TopRight:
 			// there are three situations: right, top-right, top
-			list.Add(new Vec2(i, j + 1));
-			list.Add(new Vec2(i + 1, j + 1));
 			list.Add(new Vec2(i + 1, j));
+			list.Add(new Vec2(i + 1, j + 1));
+			list.Add(new Vec2(i, j + 1));
 			break;
 		case CellBgController3.CornerPos.BtmLeft:
 			// there are three situations: left, btm-left, btm

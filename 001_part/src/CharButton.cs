@@ -285,12 +285,13 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     }
 
     /// <summary>
-    /// Leaves the hinted flag unchanged; only OnCancelHinted clears it. Killing tweens first stops
-    /// a recycled tile from finishing an earlier move or scale.
+    /// Clears the hinted flag, so a recycled tile does not go back to Hinted. Killing tweens first
+    /// stops a recycled tile from finishing an earlier move or scale.
     /// </summary>
     public void Reset()
     {
         this._state = CharButton.State.Free;
+        this.hinted = false;
         this._colorIndex = -1;
         SetTweenComplete();
         this.gameObject.SetActive(true);
@@ -571,7 +572,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         content.transform.DOKill();
         if (withAnimation)
         {
-            content.transform.DOLocalMove(pos, 0.2f, false);
+            content.transform.DOLocalMove(pos, time, false);
         }
         else
         {

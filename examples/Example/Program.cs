@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// Runs the parts together as a game would: the word SDK's jobs on the shipped data.
+/// Runs the parts together as a game would: the word SDK's jobs on the shipped data, the view
+/// framework, and the letter board playing a level.
 /// </summary>
 public static class Program
 {
@@ -9,5 +10,6 @@ public static class Program
     {
         SdkExample.Run();
         UiExample.Run();
+        BoardExample.Run();
     }
 }
