@@ -27,10 +27,6 @@ namespace DG.Tweening
         internal Action begin;
         internal Action<float> apply;
 
-        public bool IsActive() { return !killed; }
-
-        public void Kill() { killed = true; }
-
         /// <summary>
         /// Advances by dt; returns true when the tween has ended (completed or killed).
         /// </summary>
