@@ -207,6 +207,50 @@ public static class UiExample
         Settle();
         Console.WriteLine("second closed, now: " + vm.GetLayer(LayerName.Popup).GetComponentsInChildrenOf<MessageView>().Length + " messages");
 
+        Console.WriteLine("== 18. popup sorter");
+        var container = new GameObject("Container").AddComponent<RectTransform>();
+        new GameObject("Untracked").transform.SetParent(container);
+        var sorter = new PopupSorter(container);
+        RectTransform Popup(string n, PopupSortingLayer layer, int order)
+        {
+            var rt = new GameObject(n).AddComponent<RectTransform>();
+            sorter.RegisterChild(rt, layer, order);
+            return rt;
+        }
+        Popup("Loading", PopupSortingLayer.Loading, 0);
+        Popup("DialogB", PopupSortingLayer.Dialog, 2);
+        var dialogA = Popup("DialogA", PopupSortingLayer.Dialog, 2);
+        Popup("Hud", PopupSortingLayer.Hud, 0);
+        sorter.Sort();
+        Func<string> order = () => string.Join(",", Enumerable.Range(0, container.childCount).Select(i => container.GetChild(i).name));
+        Console.WriteLine("sorted: " + order());
+        sorter.SetLayerNaturalIndex(dialogA, 0);
+        sorter.Sort();
+        Console.WriteLine("DialogA first among equals: " + order());
+        sorter.UnregisterChild(dialogA);
+        Console.WriteLine("DialogA unregistered: " + sorter.GetChildCount(PopupSortingLayer.Dialog) + " dialog tracked, natural index " + sorter.LayerNaturalIndexOf(dialogA));
+        UnityEngine.Object.DestroyImmediate(container.gameObject);
+
+        Console.WriteLine("== 19. grid item view");
+        var itemView = new GameObject("Item");
+        itemView.AddComponent<Image>();
+        var caption = new GameObject("Caption").AddComponent<Text>();
+        var icon = new GameObject("Icon").AddComponent<Image>();
+        caption.transform.SetParent(itemView.transform);
+        icon.transform.SetParent(itemView.transform);
+        var view = itemView.AddComponent<UIGridItemViewStandard>();
+        foreach (var item in new[] { new UIGridView.GridItem { caption = "Shop" }, new UIGridView.GridItem { caption = "Coins", icon = new Sprite("coin"), interactable = false } })
+        {
+            view.CommitData(item);
+            Console.WriteLine("item: caption " + caption.text + ", icon " + icon.sprite.name + ", interactable " + view.interactable);
+            item.caption += "!";
+            item.selected = true;
+            Console.WriteLine("changed and selected: caption " + caption.text + ", colour " + itemView.GetComponent<Image>().color);
+            item.selected = false;
+            Console.WriteLine("deselected: colour " + itemView.GetComponent<Image>().color);
+        }
+        UnityEngine.Object.DestroyImmediate(itemView);
+
         UnityEngine.Object.DestroyImmediate(vm.gameObject);
     }
 
