@@ -196,10 +196,6 @@ namespace SelbeRix.Tests
             MessageEventMgr.Instance.SendMessageEvent("msg_levelinitdropover");
             Engine.Run(0.6f);
             Assert.Equal(1f, first.bottomImage.color.a, 3);
-
-            first.ReadyForDropDown();
-            UnityEngine.Object.DestroyImmediate(first.gameObject);
-            MessageEventMgr.Instance.SendMessageEvent("msg_levelinitdropover");
         }
 
         [Fact]
