@@ -1,4 +1,5 @@
 using System.Collections;
+using SelbeRix.UI;
 using UnityEngine;
 
 /// <summary>
@@ -10,11 +11,7 @@ public class RewardItem : MonoBehaviour
 
     private CanvasGroup group
     {
-        get
-        {
-            CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
-            return canvasGroup != null ? canvasGroup : gameObject.AddComponent<CanvasGroup>();
-        }
+        get { return gameObject.GetAddComponent<CanvasGroup>(); }
     }
 
     public void showCoin(bool isShow)

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentField; }
-            set { SetParent(value); }
         }
 
         public int childCount { get { return children.Count; } }
