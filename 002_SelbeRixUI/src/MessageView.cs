@@ -29,10 +29,5 @@ namespace SelbeRix.UI
             _onClosed = null;
             onClosed?.Invoke(viewName);
         }
-
-        void OnAndroidBack()
-        {
-            Close();
-        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
@@ -28,8 +29,27 @@ namespace SelbeRix.UI
         /// </summary>
         public float moveDistance = 1000f;
 
+        Vector3 _restPosition;
+        Vector3 _restScale;
+
+        void Awake()
+        {
+            _restPosition = transform.localPosition;
+            _restScale = transform.localScale;
+        }
+
         /// <summary>
-        /// Calls back once every tween of the tag's entries has ended, at once when there are none.
+        /// A view reopened from the cache stands where it stood before its exit effect.
+        /// </summary>
+        void OnEnable()
+        {
+            transform.localPosition = _restPosition;
+            transform.localScale = _restScale;
+        }
+
+        /// <summary>
+        /// Calls back once every tween of the tag's entries has ended, on the next frame when there
+        /// are none.
         /// </summary>
         public void Play(string tag, Action callback)
         {
@@ -43,7 +63,7 @@ namespace SelbeRix.UI
             int left = tweens.Count;
             if (left == 0)
             {
-                callback?.Invoke();
+                StartCoroutine(CallBackNextFrame(callback));
                 return;
             }
 
@@ -56,6 +76,12 @@ namespace SelbeRix.UI
                         callback?.Invoke();
                 });
             }
+        }
+
+        IEnumerator CallBackNextFrame(Action callback)
+        {
+            yield return null;
+            callback?.Invoke();
         }
 
         List<Tween> Animate(Entry entry)

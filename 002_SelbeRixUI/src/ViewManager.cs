@@ -561,6 +561,19 @@ namespace SelbeRix.UI
             return null;
         }
 
+        PopupViewGroup GetOpenModalDialogGroupBelow(PopupViewGroup dgg)
+        {
+            for (int i = dialogList.IndexOf(dgg) - 1; i >= 0; i--)
+            {
+                if (dialogList[i].isModal && !dialogList[i].isClosing)
+                {
+                    return dialogList[i];
+                }
+            }
+
+            return null;
+        }
+
         void AddDialogGroup(PopupViewGroup dgg)
         {
             dialogList.Add(dgg);
@@ -608,9 +621,9 @@ namespace SelbeRix.UI
             _popupSorter.Sort();
 
             // The dimming overlay takes the sorting order of the top modal dialog and is then
-            // placed one natural index below it. The result is that it covers everything beneath
-            // that dialog but not the dialog itself. With the dialog at natural index 3 the
-            // overlay goes to 2; at index 0 it stays at 0.
+            // placed just before it in natural order. The result is that it covers everything
+            // beneath that dialog but not the dialog itself. Taking the overlay out shifts the
+            // dialog down one place when the overlay stood before it.
             if (sortDialogOverlay)
             {
                 var topModalGroup = GetTopModalDialogGroup();
@@ -621,7 +634,7 @@ namespace SelbeRix.UI
                     _popupSorter.SetSortingOrder(overlayRT, topModalGroup.sortingOrder);
 
                     int naturalIdx = _popupSorter.LayerNaturalIndexOf(topModalGroup.view.rectTransform);
-                    int newIdx = naturalIdx == 0 ? 0 : naturalIdx - 1;
+                    int newIdx = _popupSorter.LayerNaturalIndexOf(overlayRT) < naturalIdx ? naturalIdx - 1 : naturalIdx;
                     _popupSorter.SetLayerNaturalIndex(overlayRT, newIdx);
                     _popupSorter.Sort();
                 }
@@ -761,25 +774,21 @@ namespace SelbeRix.UI
         {
             yield return 1;
 
-            // When this is the last modal dialog, or the one below it is closing too, the overlay
-            // fades out and is unregistered once its exit finishes. Otherwise it is handed down to
-            // the modal dialog that will be on top next.
-            if (dlgGroup.isModal)
+            // When no modal dialog below this one stays open, the overlay fades out and is
+            // unregistered once its exit finishes. Otherwise it is handed down to the nearest one.
+            if (dlgGroup.isModal && dlgGroup.overlay != null)
             {
-                int modalDlgs = GetModalDialogCount();
-                if (modalDlgs < 2 || GetModalDialogGroup(modalDlgs - 2).isClosing)
+                var belowGroup = GetOpenModalDialogGroupBelow(dlgGroup);
+                if (belowGroup == null)
                 {
-                    dlgGroup.overlay?.Exit ((overlay) => { _popupSorter.UnregisterChild(overlay.GetComponent<RectTransform>()); });
+                    dlgGroup.overlay.Exit ((overlay) => { _popupSorter.UnregisterChild(overlay.GetComponent<RectTransform>()); });
                     dlgGroup.overlay = null;
 
                     yield return 1;
                 }
                 else
                 {
-                    // The closing dialog is still in dialogList here, so modalDlgs - 2 is the
-                    // index, among modal dialogs only, of the one just below it. With 3 modal
-                    // dialogs the overlay moves to modal index 1.
-                    GetModalDialogGroup(modalDlgs - 2).overlay = dlgGroup.overlay;
+                    belowGroup.overlay = dlgGroup.overlay;
                     dlgGroup.overlay = null;
                 }
             }
@@ -797,13 +806,13 @@ namespace SelbeRix.UI
 
         /// <summary>
         /// Out-of-range indices are ignored. This covers -1 from a name or view lookup that found
-        /// nothing.
+        /// nothing. A dialog that is already closing is not closed again.
         /// </summary>
         void DoCloseDialog(int index, string effectTag)
         {
             // The group is only flagged as closing here; it leaves dialogList once its close
             // animation and coroutines finish.
-            if (index < 0 || index > dialogList.Count - 1)
+            if (index < 0 || index > dialogList.Count - 1 || dialogList[index].isClosing)
                 return;
 
             SetDisable();
@@ -1096,7 +1105,9 @@ namespace SelbeRix.UI
         /// </summary>
         public void ShowLoadingBar(float cancelTime = 8.0f, bool allowAndroidBackCancelDirectly = false)
         {
-			loadingBar = AddViewToLayer<UILoadingBar>(GetLayer (LayerName.Popup), 
+            // A show while the bar is shown reuses that bar, so one hide removes it.
+            if (!_loadingBarShown)
+				loadingBar = AddViewToLayer<UILoadingBar>(GetLayer (LayerName.Popup), 
                                                       LOADINGBAR_TMPL_NAME, 
                                                       LOADINGBAR_TMPL_NAME);
 

@@ -80,7 +80,7 @@ namespace DG.Tweening
             return To(target, duration, () => target.color, Color.Lerp, endValue, v => target.color = v);
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
             return DOTween.Kill(target);
         }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's player loop, Time and Input. Engine.Step is not Unity's: it is the
-// one call by which the host (an example or a test) advances a frame.
+// Stand-in for the Unity engine's player loop, Time and Input. Engine.Step and Engine.Run are not
+// Unity's: they are the calls by which the host (an example or a test) advances frames.
 using System.Collections.Generic;
 using System.Linq;
 

@@ -37,8 +37,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             activeSelfField = value;
-            if (activeInHierarchy)
-                AwakeAll();
+            AwakeAll();
         }
 
         internal void Attach(Component component, bool awake)
@@ -50,14 +49,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Calls Awake on every behaviour of this active hierarchy that has not had it yet.
+        /// Calls Awake and OnEnable on every behaviour of this hierarchy that is active and has not
+        /// had them yet; those of an inactive one get OnEnable again on their next activation.
         /// </summary>
         internal void AwakeAll()
         {
-            if (!activeInHierarchy)
-                return;
+            bool active = activeInHierarchy;
             foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToList())
-                mb.DoAwake();
+            {
+                if (active)
+                    mb.DoAwake();
+                else
+                    mb.onEnableCalled = false;
+            }
             foreach (Transform child in transform.children.ToList())
                 child.gameObject.AwakeAll();
         }

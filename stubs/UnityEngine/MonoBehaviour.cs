@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's MonoBehaviour: Awake, Start, Update and OnDestroy called by the
-// stand-in's frame loop (Engine.Step), and coroutines.
+// Stand-in for the Unity engine's MonoBehaviour: Awake, OnEnable, Start, Update and OnDestroy called
+// by the stand-in's frame loop (Engine.Step), and coroutines.
 using System.Collections;
 using System.Reflection;
 
@@ -9,14 +9,24 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+        internal bool onEnableCalled;
 
+        /// <summary>
+        /// Awake on the first activation, OnEnable on each one.
+        /// </summary>
         internal void DoAwake()
         {
-            if (awoken)
-                return;
-            awoken = true;
-            Engine.behaviours.Add(this);
-            Call("Awake");
+            if (!awoken)
+            {
+                awoken = true;
+                Engine.behaviours.Add(this);
+                Call("Awake");
+            }
+            if (!onEnableCalled)
+            {
+                onEnableCalled = true;
+                Call("OnEnable");
+            }
         }
 
         internal void DoDestroy()
@@ -71,7 +81,6 @@ namespace UnityEngine
         internal bool done;
         internal bool endOfFrame;
         internal int readyFrame;
-        internal float readyTime;
         internal Coroutine waitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -84,14 +93,13 @@ namespace UnityEngine
         {
             if (waitFor != null)
                 return !endOfFramePhase && waitFor.done;
-            return endOfFrame == endOfFramePhase && Engine.frameCount >= readyFrame && Time.time >= readyTime;
+            return endOfFrame == endOfFramePhase && Engine.frameCount >= readyFrame;
         }
 
         internal void Resume()
         {
             waitFor = null;
             endOfFrame = false;
-            readyTime = 0;
             while (stack.Count > 0)
             {
                 IEnumerator top = stack.Peek();
@@ -107,9 +115,7 @@ namespace UnityEngine
                     continue;
                 }
                 readyFrame = Engine.frameCount + 1;
-                if (current is WaitForSeconds wait)
-                    readyTime = Time.time + wait.seconds;
-                else if (current is WaitForEndOfFrame)
+                if (current is WaitForEndOfFrame)
                 {
                     endOfFrame = true;
                     readyFrame = Engine.inStep ? Engine.frameCount : Engine.frameCount + 1;
@@ -119,16 +125,6 @@ namespace UnityEngine
                 return;
             }
             done = true;
-        }
-    }
-
-    public class WaitForSeconds
-    {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
         }
     }
 

@@ -33,7 +33,6 @@ namespace UnityEngine
         {
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
-            bool wasActive = gameObject.activeInHierarchy;
             AttachTo(p);
             if (worldPositionStays)
             {
@@ -43,8 +42,7 @@ namespace UnityEngine
                 m_LocalScale = Div(scale, parentScale);
                 position = pos;
             }
-            if (!wasActive)
-                gameObject.AwakeAll();
+            gameObject.AwakeAll();
         }
 
         internal void AttachTo(Transform p)
@@ -97,8 +95,6 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 

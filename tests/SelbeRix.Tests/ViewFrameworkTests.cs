@@ -102,6 +102,77 @@ namespace SelbeRix.Tests
         }
 
         [Fact]
+        public void OverlayGoesJustUnderTheNewTopDialog()
+        {
+            vm.PopupDialog("Confirm");
+            vm.PopupDialog("Confirm");
+            vm.PopupDialog("Confirm");
+            Settle();
+            vm.CloseTopDialog();
+            Settle();
+            Assert.Equal(new[] { "Confirm", "Overlay", "Confirm" }, Popups());
+        }
+
+        [Fact]
+        public void OverlayPassesToTheNearestOpenDialogAndAClosingDialogIsNotClosedAgain()
+        {
+            vm.PopupDialog("Confirm");
+            DialogView middle = vm.PopupDialog("Confirm");
+            vm.PopupDialog("Confirm");
+            Settle();
+            vm.CloseTopDialog();
+            vm.CloseDialog(middle);
+            Settle();
+            Assert.Equal(new[] { "Overlay", "Confirm" }, Popups());
+
+            var template = new GameObject("Counted");
+            template.AddComponent<RectTransform>();
+            template.SetActive(false);
+            template.AddComponent<CountedDialog>();
+            vm.viewTemplates.Add(new ViewTemplate { name = "Counted", value = template.transform as RectTransform, sortingOrder = 1 });
+            var counted = (CountedDialog)vm.PopupDialog("Counted");
+            Settle();
+            vm.CloseTopDialog();
+            vm.CloseTopDialog();
+            Settle();
+            Assert.Equal(1, counted.exits);
+            Assert.Equal(1, vm.GetDialogCount());
+        }
+
+        class CountedDialog : DialogView
+        {
+            public int exits;
+
+            public override void OnExitBegin()
+            {
+                exits++;
+            }
+        }
+
+        [Fact]
+        public void AnEffectTagTheAnimationLacksStillEndsTheTransition()
+        {
+            vm.GoToScreen("Home");
+            Settle();
+            vm.GoToScreen("Shop", null, "pop");
+            Settle();
+            Assert.Equal("Shop", vm.currentScreen.templateName);
+            Assert.True(vm.IsInteractable());
+        }
+
+        [Fact]
+        public void ACachedViewComesBackWhereItStoodBeforeItsExit()
+        {
+            vm.GoToScreen("Home");
+            Settle();
+            vm.GoToScreen("Shop", null, "exit");
+            Settle();
+            vm.GoToScreen("Home");
+            Settle();
+            Assert.Equal(Vector3.zero, vm.currentScreen.transform.localPosition);
+        }
+
+        [Fact]
         public void HudsAreAddedAndRemovedByNameAndView()
         {
             HudView coins = vm.AddHud("Coins");
@@ -138,6 +209,15 @@ namespace SelbeRix.Tests
             Settle();
             Engine.Step(1f / 60f, KeyCode.Escape);
             Assert.False(vm.loadingBarShown);
+        }
+
+        [Fact]
+        public void ASecondShowOfTheLoadingBarIsUndoneByOneHide()
+        {
+            ViewManager.SetLoadingBar(true);
+            ViewManager.SetLoadingBar(true);
+            ViewManager.SetLoadingBar(false);
+            Assert.Empty(vm.GetLayer(LayerName.Popup).GetComponentsInChildrenOf<UILoadingBar>());
         }
 
         [Fact]
