@@ -189,6 +189,16 @@ namespace SelbeRix.Tests
         }
 
         [Fact]
+        public void AnalysisUsesOneKeyOfTwoWithTheSameLetters()
+        {
+            var level = new LevelData();
+            level.Init(3, 3, 1, 5, 1, "", new List<KeyInfo> { new KeyInfo { Index = 0, UnitIds = new[] { 71, 79 } }, new KeyInfo { Index = 1, UnitIds = new[] { 71, 79 } }, new KeyInfo { Index = 2, UnitIds = new[] { 79, 71 } } },
+                WordMJTools.GetMaps("[[0,2,71,1000,1],[0,1,79,1001,0],[1,1,71,2000,1],[1,2,79,2001,0],[2,1,79,3000,1],[1,0,71,3001,0]]"));
+            var result = level.GetMapAnalytics();
+            Assert.Equal(new[] { 40, 16 }, new[] { result.PathCount, result.NoPathCount });
+        }
+
+        [Fact]
         public void ExtraWordsMatchTrimmedInAnyCase()
         {
             Assert.True(ExtraWordDB.CheckExtraWord("act"));

@@ -206,11 +206,13 @@ namespace Assets.HiWordSDK.SDK.MapAnalytics
 
                     //设定钥匙已使用
 
-                    if (SelbeRix.Word.WordMJ.WordMJTools.CheckUnitIdArrayEqual(map.Keys[i].UnitIds, targetKey))
+                    if (map.Keys[i].State == KeyState.Unused && SelbeRix.Word.WordMJ.WordMJTools.CheckUnitIdArrayEqual(map.Keys[i].UnitIds, targetKey))
 
                     {
 
                         map.Keys[i].State = KeyState.Used;
+
+                        break;
 
                     }                    
 
