@@ -143,7 +143,6 @@ public class BoardExample
         Console.WriteLine("board: " + scene.Board(level));
         Console.WriteLine("tiles: " + string.Join(", ", scene.buttons.Select(Tile)));
         Console.WriteLine("row of the tile at y 2: " + scene.buttons.Last().transform.parent.GetSiblingIndex() + " of " + scene.rows.transform.childCount + ", world position " + scene.buttons.Last().transform.position);
-        MessageEventMgr.Instance.SendMessageEvent("msg_level_on_load");
         scene.buttons.ForEach(b => b.ReadyForDropDown());
         Console.WriteLine("first letter bottom before the drop: alpha " + scene.buttons[0].bottomImage.color.a);
         MessageEventMgr.Instance.SendMessageEvent("msg_levelinitdropover");
@@ -166,9 +165,6 @@ public class BoardExample
         Engine.Run(0.3f);
         Console.WriteLine("pressed: " + string.Join(", ", hint.Select(c => Tile(scene.ButtonOf(c)))) + "; lifted " + last.content.transform.localPosition.y
             + ", arrow at " + last.connectArrow.transform.position + " turned " + last.connectArrow.transform.eulerAngles.z);
-        CharButton other = scene.buttons.First(b => !hint.Any(c => c.id == b.ButtonID));
-        other.OnCancelPress();
-        Console.WriteLine("cancel-press on a tile never pressed: " + Tile(other));
 
         bool used = level.UseKey(hint.Select(c => new TileInfo { X = c.X, Y = c.Y }).ToArray());
         foreach (ContentInfo c in hint)
@@ -186,13 +182,6 @@ public class BoardExample
         tile.TweenOnInit(new Vector3(0, 800, 0), tile.transform.localPosition, 0f, true);
         Engine.Run(0.6f);
         Console.WriteLine("dropped in, sound " + string.Join(",", AudioUtils.Played.Take(1)));
-
-        GameApp.Mode = GameMode.Daily;
-        level = scene.LoadLevel(1);
-        Console.WriteLine("daily puzzle 1: " + scene.Board(level) + ", " + scene.background.bgLayer.childCount + " background tiles");
-        scene.buttons[0].SetReward(true);
-        Console.WriteLine("reward in Daily: " + scene.buttons[0].rewardLayer.GetChild(0).name);
-        GameApp.Mode = GameMode.Arcade;
         UnityEngine.Object.DestroyImmediate(scene.gameController.gameObject);
     }
 }

@@ -44,36 +44,25 @@ public static class SdkExample
         WordDB.ReLoad(WordDB.DailyPuzzleDB_Path);
         Console.WriteLine("daily levels: " + WordDB.LevelDataList.Count + ", daily 1: " + Board(WordDB.GetLevelInfo(1)));
         WordDB.ReLoad(WordDB.LevelDataDB_PATH);
-        Console.WriteLine("unknown level 99: " + (WordDB.GetLevelInfo(99) == null ? "null" : "found"));
-        var row = new LevelInfoJson(new[] { "7", "1", "Pets", "2", "1", "1", "[[0_0_79_1000_1]_[1_0_88_1001_0]]", "[[79_88]]" });
-        var list = new LevelList();
-        list.levelList.Add(row);
-        byte[] encoded = EncryptScript.EncypeDataWithKey(Newtonsoft.Json.JsonConvert.SerializeObject(list), EncryptScript.DefaultKey);
-        var back = UnityEngine.JsonUtility.FromJson<LevelList>(EncryptScript.DecryptByKey(Encoding.UTF8.GetString(encoded), EncryptScript.DefaultKey));
-        Console.WriteLine("row level read back: " + Board(WordDB.GetLevelData(back.levelList[0])));
 
         Console.WriteLine("== 2. use a word (level 2)");
         var level = WordDB.GetLevelInfo(2);
         Console.WriteLine("start: " + Board(level));
         var fish = level.GetMapAnalytics().MapCloneInfo.GetContentInMap("FISH");
         Console.WriteLine("FISH chains: " + string.Join(" | ", fish.Select(Word)));
-        var notConnected = new[] { new TileInfo { X = 0, Y = 0 }, new TileInfo { X = 1, Y = 0 }, new TileInfo { X = 3, Y = 0 }, new TileInfo { X = 2, Y = 0 } };
-        Console.WriteLine("F I H S (not a chain of FISH): " + level.UseKey(notConnected));
         Console.WriteLine("FISH: " + level.UseKey(Tiles(fish[0])) + " -> " + Board(level));
-        Console.WriteLine("FISH again: " + level.UseKey(Tiles(fish[0])));
 
         Console.WriteLine("== 3. hints");
         Console.WriteLine("Hint: " + string.Join(" | ", level.Hint().Select(Word)));
         Console.WriteLine("SuperHint: " + string.Join(" | ", level.SuperHint().Select(Word)));
         var map = level.GetMapAnalytics().MapCloneInfo;
-        Console.WriteLine("Hint(map, \"cow\"): " + string.Join(" | ", map.Hint("cow").Select(Word)) + "; Hint(map, \"fish\") (used): " + map.Hint("fish").Count);
+        Console.WriteLine("Hint(map, \"cow\"): " + string.Join(" | ", map.Hint("cow").Select(Word)));
 
         Console.WriteLine("== 4. undo");
         var bird = level.Hint()[0];
         Console.WriteLine(Word(bird) + ": " + level.UseKey(Tiles(bird)) + " -> " + Board(level));
         Console.WriteLine("GoBack: " + level.GoBack() + " -> " + Board(level));
         Console.WriteLine("GoBack: " + level.GoBack() + " -> " + Board(level));
-        Console.WriteLine("GoBack with nothing to undo: " + level.GoBack());
         Console.WriteLine("WordDB's copy after play: " + Board(WordDB.GetLevelInfo(2)));
 
         Console.WriteLine("== 5. save and restore");
@@ -83,9 +72,6 @@ public static class SdkExample
         var fresh = WordDB.GetLevelInfo(2);
         fresh.LoadArchive(save);
         Console.WriteLine("restored: " + Board(fresh));
-        var other = WordDB.GetLevelInfo(1);
-        other.LoadArchive(save);
-        Console.WriteLine("level 1 given level 2's archive: " + Board(other));
 
         Console.WriteLine("== 2. clear a level (level 1)");
         var one = WordDB.GetLevelInfo(1);
@@ -108,20 +94,19 @@ public static class SdkExample
         Console.WriteLine("paths " + result.PathCount + ", dead ends " + result.NoPathCount + ", death rate " + result.DeathRate);
 
         Console.WriteLine("== 8. extra words");
-        foreach (var w in new[] { "act", " Dye ", "cat", "" })
-            Console.WriteLine("'" + w + "': " + ExtraWordDB.CheckExtraWord(w));
+        Console.WriteLine("'act': " + ExtraWordDB.CheckExtraWord("act"));
 
         Console.WriteLine("== 9. map templates");
         var template = MapTemplateDB.GetTemplateDataRandom(4, 3, 1, 0);
         Console.WriteLine("4x3 template: " + string.Join("|", template.Map.Select(t => t.X + "_" + t.Y)));
         var copy = template.Map.Select(t => new TileInfo { X = t.X, Y = t.Y }).ToArray();
         Console.WriteLine("turned (type 0): " + string.Join("|", MapTemplateDB.GetRotMap(copy, 0, 4, 3).Select(t => t.X + "_" + t.Y)));
-        Console.WriteLine("9x9 template: " + (MapTemplateDB.GetTemplateDataRandom(9, 9, 1, 0) == null ? "null" : "found"));
 
         Console.WriteLine("== 10. md5");
         string file = Path.Combine(Path.GetTempPath(), "selberix-md5.txt");
         File.WriteAllText(file, "hello");
         Console.WriteLine("\"hello\": " + Md5.GetMD5HashFromString("hello") + ", file: " + Md5.GetMD5HashFromFile(file));
+        File.Delete(file);
 
         Console.WriteLine("== 11. unit tool");
         var plain = UnitTool.GetEntityByPath<LevelList>(UnitTool.LEVLELIST_PTHA);

@@ -112,9 +112,8 @@ public static class UiExample
         Engine.Step();
         var home = vm.GetLayer(LayerName.Screen).GetChild(0);
         Console.WriteLine("Home entering from the right, x " + home.localPosition.x + ", input " + (vm.IsInteractable() ? "on" : "off"));
-        vm.GoToScreen("Shop");
         Settle();
-        Console.WriteLine("GoToScreen(Shop) during the transition is ignored: " + Describe(vm));
+        Console.WriteLine("Home: " + Describe(vm));
         var firstHome = vm.currentScreen;
         vm.GoToScreen("Shop");
         Settle();
@@ -122,9 +121,6 @@ public static class UiExample
         vm.GoToScreen("Home");
         Settle();
         Console.WriteLine("Home again, the cached view reused: " + (vm.currentScreen == firstHome) + "; " + Describe(vm));
-        vm.GoToScreen("Home");
-        Settle();
-        Console.WriteLine("Home while Home is shown: " + Describe(vm) + ", shown " + vm.currentScreen.gameObject.activeInHierarchy);
 
         Console.WriteLine("== 13. dialogs");
         vm.PopupDialogNormalEffect("Confirm");
@@ -132,9 +128,6 @@ public static class UiExample
         vm.PopupDialog("Reward");
         Settle();
         Console.WriteLine("Confirm and Reward: " + Describe(vm) + ", top " + vm.GetTopDialog().viewName + ", Confirm by name " + vm.GetDialog(vm.GetDialog(0).viewName)?.viewName);
-        vm.CloseDialog("NoSuchDialog");
-        Settle();
-        Console.WriteLine("CloseDialog(NoSuchDialog): " + Describe(vm));
         vm.CloseTopDialog();
         Settle();
         Console.WriteLine("CloseTopDialog: " + Describe(vm));
@@ -154,7 +147,6 @@ public static class UiExample
         Settle();
         Console.WriteLine("two huds: " + Describe(vm) + ", top " + vm.GetTopHud().viewName);
         vm.RemoveHud(coins);
-        vm.RemoveHud("NoSuchHud");
         Settle();
         Console.WriteLine("RemoveHud(Coins view): " + Describe(vm));
         vm.RemoveHud(vm.GetTopHud().viewName);
@@ -171,23 +163,13 @@ public static class UiExample
         Console.WriteLine("hidden and shown again, the cached bar: " + (vm.loadingBar == bar));
 
         Console.WriteLine("== 17. back key");
-        Engine.Step(1f / 60f, KeyCode.Escape);
-        Console.WriteLine("Escape with the bar shown 0s of 2s: bar still shown " + vm.loadingBarShown);
         Engine.Run(2.5f);
         Engine.Step(1f / 60f, KeyCode.Escape);
         Console.WriteLine("Escape after the cancel time: bar shown " + vm.loadingBarShown);
         var dialog = vm.PopupDialog("Reward");
-        Engine.Step(1f / 60f, KeyCode.Escape);
-        Console.WriteLine("Escape while the dialog opens: dialog got " + dialog.GetComponent<BackCounter>().presses);
         Settle();
         Engine.Step(1f / 60f, KeyCode.Escape);
-        Engine.Step(1f / 60f, KeyCode.Escape);
-        Console.WriteLine("Escape twice within 0.3s: dialog got " + dialog.GetComponent<BackCounter>().presses);
-        Input.touchCount = 1;
-        Engine.Run(0.5f);
-        Engine.Step(1f / 60f, KeyCode.Escape);
-        Input.touchCount = 0;
-        Console.WriteLine("Escape with a touch down: dialog got " + dialog.GetComponent<BackCounter>().presses);
+        Console.WriteLine("Escape on the dialog: dialog got " + dialog.GetComponent<BackCounter>().presses);
         vm.CloseAllDialog();
         Settle();
         Engine.Step(1f / 60f, KeyCode.Escape);
@@ -239,16 +221,14 @@ public static class UiExample
         caption.transform.SetParent(itemView.transform);
         icon.transform.SetParent(itemView.transform);
         var view = itemView.AddComponent<UIGridItemViewStandard>();
-        foreach (var item in new[] { new UIGridView.GridItem { caption = "Shop" }, new UIGridView.GridItem { caption = "Coins", icon = new Sprite("coin"), interactable = false } })
-        {
-            view.CommitData(item);
-            Console.WriteLine("item: caption " + caption.text + ", icon " + icon.sprite.name + ", interactable " + view.interactable);
-            item.caption += "!";
-            item.selected = true;
-            Console.WriteLine("changed and selected: caption " + caption.text + ", colour " + itemView.GetComponent<Image>().color);
-            item.selected = false;
-            Console.WriteLine("deselected: colour " + itemView.GetComponent<Image>().color);
-        }
+        var item = new UIGridView.GridItem { caption = "Shop" };
+        view.CommitData(item);
+        Console.WriteLine("item: caption " + caption.text + ", icon " + icon.sprite.name + ", interactable " + view.interactable);
+        item.caption += "!";
+        item.selected = true;
+        Console.WriteLine("changed and selected: caption " + caption.text + ", colour " + itemView.GetComponent<Image>().color);
+        item.selected = false;
+        Console.WriteLine("deselected: colour " + itemView.GetComponent<Image>().color);
         UnityEngine.Object.DestroyImmediate(itemView);
 
         UnityEngine.Object.DestroyImmediate(vm.gameObject);

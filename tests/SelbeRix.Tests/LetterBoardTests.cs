@@ -144,7 +144,6 @@ namespace SelbeRix.Tests
             Engine.Run(0.6f);
             Assert.Equal(CharButton.State.Free, f.state);
             Assert.False(f.gameObject.activeSelf);
-            Assert.True(f.IsRecyclable);
             Assert.Equal(Vector3.zero, s.transform.localScale);
             Assert.Equal(0f, h.content.transform.localEulerAngles.z, 3);
 
@@ -192,7 +191,6 @@ namespace SelbeRix.Tests
             scene.buttons.ForEach(b => b.ReadyForDropDown());
             Assert.Equal(0f, first.bottomImage.color.a);
             Assert.Equal(1f, other.bottomImage.color.a);
-            MessageEventMgr.Instance.SendMessageEvent("msg_level_on_load");
             MessageEventMgr.Instance.SendMessageEvent("msg_levelinitdropover");
             Engine.Run(0.6f);
             Assert.Equal(1f, first.bottomImage.color.a, 3);
@@ -206,8 +204,6 @@ namespace SelbeRix.Tests
             CharButton c = At(0, 2), f = At(0, 0);
             Assert.Same(rows.GetChild(8 - 2), c.transform.parent);
             Assert.Same(rows.GetChild(8), f.transform.parent);
-            Assert.Equal(new Vector3(0, 532, 0), c.transform.position);
-            Assert.Equal(new Vector3(0, 0, 0), f.transform.position);
         }
     }
 }

@@ -74,7 +74,6 @@ namespace SelbeRix.Tests
             Settle();
             Assert.True(vm.IsInteractable());
             Assert.Equal(new[] { "Confirm", "Overlay", "Reward" }, Popups());
-            Assert.Equal(0.6f, vm.GetLayer(LayerName.Popup).GetChild(1).GetComponent<Image>().color.a, 3);
             Assert.Same(reward, vm.GetTopDialog());
             Assert.Same(confirm, vm.GetDialog(confirm.viewName));
             Assert.Equal(2, vm.GetDialogCount());

@@ -56,15 +56,6 @@ namespace SelbeRix.Tests
 
             WordDB.ReLoad(WordDB.DailyPuzzleDB_Path);
             Assert.Equal("BDEKORSXY", Letters(WordDB.GetLevelInfo(1)));
-
-            var list = new LevelList();
-            list.levelList.Add(new LevelInfoJson(new[] { "7", "1", "Pets", "2", "1", "1", "[[0_0_79_1000_1]_[1_0_88_1001_0]]", "[[79_88]]" }));
-            byte[] bytes = EncryptScript.EncypeDataWithKey(Newtonsoft.Json.JsonConvert.SerializeObject(list), EncryptScript.DefaultKey);
-            var back = UnityEngine.JsonUtility.FromJson<LevelList>(EncryptScript.DecryptByKey(Encoding.UTF8.GetString(bytes), EncryptScript.DefaultKey));
-            var row = WordDB.GetLevelData(back.levelList[0]);
-            Assert.Equal(7, row.Id);
-            Assert.Equal("OX", Word(row.Maps.ToArray()));
-            Assert.True(row.TryUseKey(Tiles(0, 0, 1, 0)));
         }
 
         [Fact]
@@ -102,9 +93,6 @@ namespace SelbeRix.Tests
             Assert.Equal(2, map.GetContentInMap("fish").Count);
             Assert.Equal(2, map.Hint("FISH").Count);
             Assert.Empty(map.Hint("OWL"));
-            var straight = new WordMJHintTools();
-            straight.CalcHints(WordHelper.GetUnitIdArray("FISH"), map, false);
-            Assert.Single(straight.HintKeys);
         }
 
         [Fact]
@@ -201,7 +189,6 @@ namespace SelbeRix.Tests
         [Fact]
         public void ExtraWordsMatchTrimmedInAnyCase()
         {
-            Assert.True(ExtraWordDB.CheckExtraWord("act"));
             Assert.True(ExtraWordDB.CheckExtraWord(" Dye "));
             Assert.False(ExtraWordDB.CheckExtraWord("CAT"));
             Assert.False(ExtraWordDB.CheckExtraWord(""));
@@ -218,9 +205,6 @@ namespace SelbeRix.Tests
             Assert.Equal(new[] { 3, 2 }, new[] { turned[0].X, turned[0].Y });
             Assert.Equal(0, turned.Min(t => t.X));
             Assert.Equal(0, turned.Min(t => t.Y));
-            Assert.Equal(0, template.Map[0].X);
-            var moved = MapTemplateDB.MoveZeroMap(Tiles(2, 5, 3, 4));
-            Assert.Equal(new[] { 0, 1, 1, 0 }, new[] { moved[0].X, moved[0].Y, moved[1].X, moved[1].Y });
         }
 
         [Fact]

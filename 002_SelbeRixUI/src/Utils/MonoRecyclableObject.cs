@@ -7,9 +7,9 @@ namespace SelbeRix.Utils
     /// </summary>
     public abstract class MonoRecyclableObject : MonoBehaviour
     {
-        public bool IsRecyclable { get; private set; }
+        private bool _isRecyclable;
 
-        public bool IsExposed { get; private set; }
+        private bool _isExposed;
 
         public abstract void IRecycledInit(object arg = null);
 
@@ -17,17 +17,17 @@ namespace SelbeRix.Utils
 
         public void SetRecyclable()
         {
-            IsRecyclable = true;
+            _isRecyclable = true;
         }
 
         public void SetUnrecyclable()
         {
-            IsRecyclable = false;
+            _isRecyclable = false;
         }
 
         public void SetExposed()
         {
-            IsExposed = true;
+            _isExposed = true;
         }
     }
 }
