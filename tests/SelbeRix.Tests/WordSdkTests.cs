@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using SelbeRix.Word;
 using SelbeRix.Word.DB;
 using SelbeRix.Word.WordMJ;
