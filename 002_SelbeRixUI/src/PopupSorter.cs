@@ -64,7 +64,8 @@ namespace SelbeRix.UI {
         /// <summary>
         /// Creates the layer on first use. Re-registering an item moves it to the new layer and
         /// updates its order, but keeps its first oldParent, so RestoreChild still returns it to
-        /// where it was before the first registration.
+        /// where it was before the first registration. After a restore the item takes its
+        /// current parent again.
         /// </summary>
         public void RegisterChild(RectTransform target, int sortingLayer, int order = 0) {
             PopupLayer popupLayer = GetLayer(sortingLayer);
@@ -93,6 +94,10 @@ namespace SelbeRix.UI {
                     popupLayer.items.Add(popupItem);
                 }
                 popupItem.order = order;
+                if (popupItem.oldParent == null)
+                {
+                    popupItem.oldParent = target.parent;
+                }
             }
             else
             {

@@ -296,6 +296,9 @@ namespace SelbeRix.Tests
             Assert.Equal(-1, sorter.LayerNaturalIndexOf(hud));
             sorter.RestoreChild(low);
             Assert.Same(home, low.parent);
+            sorter.RegisterChild(low, PopupSortingLayer.Dialog, 1);
+            sorter.RestoreChild(low);
+            Assert.Same(home, low.parent);
             sorter.Sort();
             Assert.Equal(2, sorter.GetChildCount(PopupSortingLayer.Dialog));
             UnityEngine.Object.DestroyImmediate(container.gameObject);
