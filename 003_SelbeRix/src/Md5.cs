@@ -66,7 +66,7 @@ public class Md5
 
             // The stream is closed only on success. If ComputeHash throws, the file handle stays
             // open until finalization.
-            FileStream file = new FileStream(filePath, FileMode.Open);
+            FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read);
 
             MD5 md5 = new MD5CryptoServiceProvider();
 

@@ -92,6 +92,7 @@ namespace SelbeRix.Tests
             Assert.Equal(2, map.GetContentInMap("fish").Count);
             Assert.Equal(2, map.Hint("FISH").Count);
             Assert.Empty(map.Hint("OWL"));
+            Assert.Single(map.GetCutFirstMoveTileList(new TileInfo { X = 1, Y = 2 }), t => t != null);
         }
 
         [Fact]

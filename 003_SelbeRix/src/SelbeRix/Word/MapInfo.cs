@@ -569,8 +569,8 @@ namespace SelbeRix.Word
             List<TileInfo> contentInfoList = new List<TileInfo>();
             if (isLeft)
             {
-                // The first tile also meets the loop's range test, so when it holds content its
-                // neighbour is added twice.
+                // The first tile also meets the loop's range test, so the loop skips it and its
+                // neighbour is added once.
                 if (CheckTileHasContent(targetFristCutInfo))
                 {
                     TileInfo moveContentInfo = GetTileInfoByDirection(targetFristCutInfo, Direction.Left);
@@ -579,7 +579,8 @@ namespace SelbeRix.Word
 
                 for (int i = 0; i < Tiles.Count; i++)
                 {
-                    if (0 <= Tiles[i].X && Tiles[i].X <= targetFristCutInfo.X && Tiles[i].Y >= targetFristCutInfo.Y)
+                    if (0 <= Tiles[i].X && Tiles[i].X <= targetFristCutInfo.X && Tiles[i].Y >= targetFristCutInfo.Y
+                        && (Tiles[i].X != targetFristCutInfo.X || Tiles[i].Y != targetFristCutInfo.Y))
                     {
                         if (CheckTileHasContent(Tiles[i]))
                         {
@@ -600,7 +601,8 @@ namespace SelbeRix.Word
 
                 for (int i = 0; i < Tiles.Count; i++)
                 {
-                    if (targetFristCutInfo.X <= Tiles[i].X && Tiles[i].Y >= targetFristCutInfo.Y)
+                    if (targetFristCutInfo.X <= Tiles[i].X && Tiles[i].Y >= targetFristCutInfo.Y
+                        && (Tiles[i].X != targetFristCutInfo.X || Tiles[i].Y != targetFristCutInfo.Y))
                     {
                         if (CheckTileHasContent(Tiles[i]))
                         {

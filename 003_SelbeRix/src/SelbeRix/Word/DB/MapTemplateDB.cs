@@ -108,7 +108,7 @@ namespace SelbeRix.Word.DB
                 {
                     for (int i = 0; i < maps.Length; i++)
                     {
-                        maps[i].X = -maps[i].X;
+                        maps[i].X = maps[i].X;
                         maps[i].Y = maps[i].Y;
                     }
                 }
