@@ -25,7 +25,7 @@ namespace SelbeRix.Word
 
         public int HighScore;
 
-        public List<KeyPathRecoder> UseKeyPathRecoderList;
+        public List<KeyPathRecorder> UseKeyPathRecorderList;
 
     }
 

@@ -28,7 +28,7 @@ namespace SelbeRix.Word
 
 
 
-        public List<KeyPathRecoder> UseKeyPathRecoderList = new List<KeyPathRecoder>();
+        public List<KeyPathRecorder> UseKeyPathRecorderList = new List<KeyPathRecorder>();
 
 
 
@@ -55,11 +55,11 @@ namespace SelbeRix.Word
             // hints.
             List<ContentInfo[]> keylist = MapCloneInfo.Hint();
 
-            KeyPathRecoder arg = new KeyPathRecoder(MapCloneInfo, UseKeyPathRecoderList, 0, new List<ContentInfo[]>());
+            KeyPathRecorder arg = new KeyPathRecorder(MapCloneInfo, UseKeyPathRecorderList, 0, new List<ContentInfo[]>());
 
 
 
-            UseKeyPathRecoderList.Add(arg);
+            UseKeyPathRecorderList.Add(arg);
 
             arg.StartUseKey(MapCloneInfo);           
 
@@ -87,11 +87,11 @@ namespace SelbeRix.Word
             //死亡路线计数
             int count = 0;
 
-            for (int i = 0; i < UseKeyPathRecoderList.Count; i++)
+            for (int i = 0; i < UseKeyPathRecorderList.Count; i++)
 
             {
 
-                if (UseKeyPathRecoderList[i].isNokey)
+                if (UseKeyPathRecorderList[i].isNokey)
 
                 {
 
@@ -105,15 +105,15 @@ namespace SelbeRix.Word
 
             result.NoPathCount = count;
 
-            result.PathCount = UseKeyPathRecoderList.Count;
+            result.PathCount = UseKeyPathRecorderList.Count;
 
             //死亡率
 
-            result.DeathRate = (float)count / (float)UseKeyPathRecoderList.Count;
+            result.DeathRate = (float)count / (float)UseKeyPathRecorderList.Count;
 
 
 
-            result.UseKeyPathRecoderList = UseKeyPathRecoderList;
+            result.UseKeyPathRecorderList = UseKeyPathRecorderList;
 
 
 

@@ -147,7 +147,7 @@ namespace SelbeRix.Word.WordMJ
         /// </summary>
         public void ShuffleByTemplate(float shuffleNoKeyRateMin, float shuffleNoKeyRateMax, int shuffleCount)
         {
-            IAddContentPolicy policy = new NomarlMJPolicy();
+            IAddContentPolicy policy = new NormalMJPolicy();
             for (int i = 0; i < shuffleCount; i++)
             {
                 WordMJTemplateData template = MapTemplateDB.GetTemplateDataRandom(CurrentMapInfo.MapX, CurrentMapInfo.MapY, CurrentMapInfo.MapId, 0);

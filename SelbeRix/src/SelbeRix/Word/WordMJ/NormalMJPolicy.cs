@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace SelbeRix.Word.WordMJ
 {
-    public class NomarlMJPolicy : IAddContentPolicy
+    public class NormalMJPolicy : IAddContentPolicy
     {
         /// <summary>
         /// Places the key's units on consecutive template slots starting at addIndexTemplate; only

@@ -18,7 +18,7 @@ namespace Assets.HiWordSDK.SDK.MapAnalytics
     /// Depth-first explorer of key-use orders. Every branch shares one recorder list, and a
     /// recorder whose board still has tiles but no hint is counted as a dead end.
     /// </summary>
-    public class KeyPathRecoder
+    public class KeyPathRecorder
 
     {
 
@@ -36,7 +36,7 @@ namespace Assets.HiWordSDK.SDK.MapAnalytics
 
         public List<ContentInfo[]> keyPathList = null;
 
-        public List<KeyPathRecoder> UseKeyPathRecoderList = new List<KeyPathRecoder>();
+        public List<KeyPathRecorder> UseKeyPathRecorderList = new List<KeyPathRecorder>();
 
         /// <summary>
 
@@ -48,7 +48,7 @@ namespace Assets.HiWordSDK.SDK.MapAnalytics
 
 
 
-        public KeyPathRecoder(MapInfo mapInfo, List<KeyPathRecoder> useKeyPathRecoderList, int step, List<ContentInfo[]> keyPath)
+        public KeyPathRecorder(MapInfo mapInfo, List<KeyPathRecorder> useKeyPathRecorderList, int step, List<ContentInfo[]> keyPath)
 
         {
 
@@ -58,7 +58,7 @@ namespace Assets.HiWordSDK.SDK.MapAnalytics
 
             this.mapInfo = mapInfo;
 
-            UseKeyPathRecoderList = useKeyPathRecoderList;
+            UseKeyPathRecorderList = useKeyPathRecorderList;
 
         }
 
@@ -70,7 +70,7 @@ namespace Assets.HiWordSDK.SDK.MapAnalytics
 
             // Caps the search at roughly 100 recorders, so the analysis samples paths instead of
             // enumerating them all.
-            if (UseKeyPathRecoderList.Count > 100) return;
+            if (UseKeyPathRecorderList.Count > 100) return;
 
 
 
@@ -139,9 +139,9 @@ namespace Assets.HiWordSDK.SDK.MapAnalytics
 
                             
 
-                            KeyPathRecoder kpr = new KeyPathRecoder(newmap, UseKeyPathRecoderList, newStep, newList);
+                            KeyPathRecorder kpr = new KeyPathRecorder(newmap, UseKeyPathRecorderList, newStep, newList);
 
-                            UseKeyPathRecoderList.Add(kpr);                            
+                            UseKeyPathRecorderList.Add(kpr);                            
 
                             kpr.StartUseKey(newmap);
 
