@@ -106,11 +106,7 @@ public class EncryptScript
 
         char[] key = keyStr.ToCharArray();
 
-        string decrypt = string.Empty;
-
-         decrypt = CharXorDecrypt(content, key);
-
-        return decrypt;
+        return CharXorDecrypt(content, key);
 
 
 

@@ -109,7 +109,7 @@ public static class SdkExample
         File.Delete(file);
 
         Console.WriteLine("== 11. unit tool");
-        var plain = UnitTool.GetEntityByPath<LevelList>(UnitTool.LEVLELIST_PTHA);
+        var plain = UnitTool.GetEntityByPath<LevelList>(UnitTool.LEVELLIST_PATH);
         Console.WriteLine("plain level list: " + plain.levelList.Count + " levels, first theme " + plain.levelList[0].ThemeName);
         var parts = UnitTool.StringConvertToList("CAT,DOG", ',');
         Console.WriteLine("split: " + parts.Count + ", joined: " + UnitTool.ListConvertToString(parts, '|') + ", merged: " + string.Join(",", UnitTool.ListMerge(parts, new List<string> { "DOG", "OWL" })));

@@ -220,7 +220,7 @@ namespace SelbeRix.Tests
         [Fact]
         public void UnitToolReadsThePlainListAndJoinsLists()
         {
-            var list = UnitTool.GetEntityByPath<LevelList>(UnitTool.LEVLELIST_PTHA);
+            var list = UnitTool.GetEntityByPath<LevelList>(UnitTool.LEVELLIST_PATH);
             Assert.Equal(new[] { "Animals", "Nature" }, list.levelList.Select(l => l.ThemeName));
             var parts = UnitTool.StringConvertToList("CAT,,DOG", ',');
             Assert.Equal(new[] { "CAT", "", "DOG" }, parts);

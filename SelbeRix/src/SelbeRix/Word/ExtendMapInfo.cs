@@ -34,7 +34,7 @@ namespace SelbeRix.Word
 
             // Collects one tile group per match, so a single key can contribute several
             // placements.
-            List<ContentInfo[]> res = new List<ContentInfo[]>(); ;
+            List<ContentInfo[]> res = new List<ContentInfo[]>();
 
 
 
@@ -274,13 +274,13 @@ namespace SelbeRix.Word
 
         {
 
-            WordMJ.WordMJHintTools temp = new WordMJ.WordMJHintTools();
+            WordMJ.WordMJHintTools hintTools = new WordMJ.WordMJHintTools();
 
             // The matching is delegated to WordMJHintTools together with the map's UseKeyByWay8
             // setting.
-            temp.CalcHints(unitIdList, map, map.UseKeyByWay8);
+            hintTools.CalcHints(unitIdList, map, map.UseKeyByWay8);
 
-            return temp.HintKeys;
+            return hintTools.HintKeys;
 
         }
 

@@ -562,25 +562,25 @@ namespace SelbeRix.Word
         /// For each occupied tile in the first tile's half, collects the neighbour one step outward
         /// (Left on the left half, Right on the right), at or above the first tile's row.
         /// </summary>
-        public List<TileInfo> GetCutFirstMoveTileList(TileInfo targetFristCutInfo)
+        public List<TileInfo> GetCutFirstMoveTileList(TileInfo targetFirstCutInfo)
         {
             // A tile in the centre column counts as left because the check uses <=.
-            bool isLeft = targetFristCutInfo.X <= Center;
+            bool isLeft = targetFirstCutInfo.X <= Center;
             List<TileInfo> contentInfoList = new List<TileInfo>();
             if (isLeft)
             {
                 // The first tile also meets the loop's range test, so the loop skips it and its
                 // neighbour is added once.
-                if (CheckTileHasContent(targetFristCutInfo))
+                if (CheckTileHasContent(targetFirstCutInfo))
                 {
-                    TileInfo moveContentInfo = GetTileInfoByDirection(targetFristCutInfo, Direction.Left);
+                    TileInfo moveContentInfo = GetTileInfoByDirection(targetFirstCutInfo, Direction.Left);
                     contentInfoList.Add(moveContentInfo);
                 }
 
                 for (int i = 0; i < Tiles.Count; i++)
                 {
-                    if (0 <= Tiles[i].X && Tiles[i].X <= targetFristCutInfo.X && Tiles[i].Y >= targetFristCutInfo.Y
-                        && (Tiles[i].X != targetFristCutInfo.X || Tiles[i].Y != targetFristCutInfo.Y))
+                    if (0 <= Tiles[i].X && Tiles[i].X <= targetFirstCutInfo.X && Tiles[i].Y >= targetFirstCutInfo.Y
+                        && (Tiles[i].X != targetFirstCutInfo.X || Tiles[i].Y != targetFirstCutInfo.Y))
                     {
                         if (CheckTileHasContent(Tiles[i]))
                         {
@@ -593,16 +593,16 @@ namespace SelbeRix.Word
             }
             else
             {
-                if (CheckTileHasContent(targetFristCutInfo))
+                if (CheckTileHasContent(targetFirstCutInfo))
                 {
-                    TileInfo moveContentInfo = GetTileInfoByDirection(targetFristCutInfo, Direction.Right);
+                    TileInfo moveContentInfo = GetTileInfoByDirection(targetFirstCutInfo, Direction.Right);
                     contentInfoList.Add(moveContentInfo);
                 }
 
                 for (int i = 0; i < Tiles.Count; i++)
                 {
-                    if (targetFristCutInfo.X <= Tiles[i].X && Tiles[i].Y >= targetFristCutInfo.Y
-                        && (Tiles[i].X != targetFristCutInfo.X || Tiles[i].Y != targetFristCutInfo.Y))
+                    if (targetFirstCutInfo.X <= Tiles[i].X && Tiles[i].Y >= targetFirstCutInfo.Y
+                        && (Tiles[i].X != targetFirstCutInfo.X || Tiles[i].Y != targetFirstCutInfo.Y))
                     {
                         if (CheckTileHasContent(Tiles[i]))
                         {

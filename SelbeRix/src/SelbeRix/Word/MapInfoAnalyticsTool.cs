@@ -41,27 +41,23 @@ namespace SelbeRix.Word
             // Analysis runs on a clone, so the explored key uses never change the caller's map.
             MapCloneInfo = (MapInfo)mapTarget.Clone();
 
-            Test();
+            ExplorePaths();
 
         }
 
 
 
-        private void Test()
+        private void ExplorePaths()
 
         {
 
-            // This hint list is computed but never read, because the root recorder fetches its own
-            // hints.
-            List<ContentInfo[]> keylist = MapCloneInfo.Hint();
-
-            KeyPathRecorder arg = new KeyPathRecorder(MapCloneInfo, UseKeyPathRecorderList, 0, new List<ContentInfo[]>());
+            KeyPathRecorder rootRecorder = new KeyPathRecorder(MapCloneInfo, UseKeyPathRecorderList, 0, new List<ContentInfo[]>());
 
 
 
-            UseKeyPathRecorderList.Add(arg);
+            UseKeyPathRecorderList.Add(rootRecorder);
 
-            arg.StartUseKey(MapCloneInfo);           
+            rootRecorder.StartUseKey(MapCloneInfo);           
 
         }
 
@@ -109,7 +105,7 @@ namespace SelbeRix.Word
 
             //死亡率
 
-            result.DeathRate = (float)count / (float)UseKeyPathRecorderList.Count;
+            result.DeathRate = (float)count / UseKeyPathRecorderList.Count;
 
 
 

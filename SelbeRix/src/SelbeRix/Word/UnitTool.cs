@@ -8,7 +8,7 @@ namespace SelbeRix.Word
 {
     public class UnitTool
     {
-        public static string LEVLELIST_PTHA = "HiWordData/LevelDB";
+        public static string LEVELLIST_PATH = "HiWordData/LevelDB";
 
 
         /// <summary>

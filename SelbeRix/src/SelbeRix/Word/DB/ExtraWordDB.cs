@@ -9,7 +9,7 @@ namespace SelbeRix.Word.DB
     /// </summary>  
     public static class ExtraWordDB
     {
-        private const string ANSWE_RWORD_PATH = "HiWordData/ExtraWordDB";
+        private const string ANSWER_WORD_PATH = "HiWordData/ExtraWordDB";
         private static Dictionary<string, int> wordDic;
 
         public static bool IsLoad;
@@ -30,7 +30,7 @@ namespace SelbeRix.Word.DB
             if (wordDic == null)
             {
                 wordDic = new Dictionary<string, int>();
-                TextAsset textAsset = Resources.Load<TextAsset>(ANSWE_RWORD_PATH);
+                TextAsset textAsset = Resources.Load<TextAsset>(ANSWER_WORD_PATH);
                 string content = textAsset.text;
                 string[] contents = content.Split(new char[] {'\n', '\r'}, StringSplitOptions.RemoveEmptyEntries);
                 // Starts at 1 to skip the header row; with RemoveEmptyEntries, CRLF line endings

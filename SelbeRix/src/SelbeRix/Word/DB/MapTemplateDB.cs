@@ -34,7 +34,7 @@ namespace SelbeRix.Word.DB
                 string content = textAsset.text;
                 string[] contents = content.Split(new char[] {'\n', '\r'}, StringSplitOptions.RemoveEmptyEntries);
                 // Starts at 1 to skip the header row. Columns are MapX, MapY, Grade, tiles, MapId,
-                // MapPahtId, and the tiles are "x_y" pairs joined by '|', e.g. "0_0|1_0" gives
+                // MapPathId, and the tiles are "x_y" pairs joined by '|', e.g. "0_0|1_0" gives
                 // (0,0) and (1,0).
                 for (int i = 1; i < contents.Length; i++)
                 {
@@ -45,7 +45,7 @@ namespace SelbeRix.Word.DB
                     data.Grade = int.Parse(partStr[2]);
                     var tileStrList = partStr[3].Split(new char[] {'|'});
                     data.MapId = int.Parse(partStr[4]);
-                    data.MapPahtId = int.Parse(partStr[5]);
+                    data.MapPathId = int.Parse(partStr[5]);
                     TileInfo[] tiles = new TileInfo[tileStrList.Length];
                     for (int j = 0; j < tileStrList.Length; j++)
                     {
@@ -208,6 +208,6 @@ namespace SelbeRix.Word.DB
         public int Grade { get; set; }
         public TileInfo[] Map { get; set; }
         public int MapId { get; set; }
-        public int MapPahtId { get; set; }
+        public int MapPathId { get; set; }
     }
 }

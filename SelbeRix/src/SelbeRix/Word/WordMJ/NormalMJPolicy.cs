@@ -18,8 +18,7 @@ namespace SelbeRix.Word.WordMJ
                 // key can end up only partly placed without any error.
                 try
                 {
-                    TileInfo tile = null;
-                    tile = mapTemplate[addIndexTemplate + i];
+                    TileInfo tile = mapTemplate[addIndexTemplate + i];
                     ContentInfo contentInfo = new ContentInfo();
                     contentInfo.X = tile.X;
                     contentInfo.Y = tile.Y;
