@@ -241,13 +241,13 @@ namespace SelbeRix.UI {
             // Tracked items take the topmost sibling slots, with untracked children kept below
             // them. For example, 5 children with 3 tracked gives indices 2, 3 and 4, so the last
             // item of the highest layer is drawn on top.
-            int num = _container.childCount - count;
+            int siblingIndex = _container.childCount - count;
             for (int k = 0; k < _layers.Count; k++)
             {
                 for (int l = 0; l < _layers[k].items.Count; l++)
                 {
-                    _layers[k].items[l].transform.SetSiblingIndex(num);
-                    num++;
+                    _layers[k].items[l].transform.SetSiblingIndex(siblingIndex);
+                    siblingIndex++;
                 }
             }
         }

@@ -23,16 +23,16 @@ namespace SelbeRix.UI
                     // Prefers a ViewManager whose tag contains "root", case-insensitively;
                     // otherwise the first one found is used. The result is cached until that
                     // object is destroyed.
-                    var ee = GameObject.FindObjectsOfType<ViewManager>();
+                    var managers = GameObject.FindObjectsOfType<ViewManager>();
 
-                    if (ee.Length > 0)
+                    if (managers.Length > 0)
                     {
-                        _main = ee[0];
-                        for (int i = 0; i < ee.Length; i ++)
+                        _main = managers[0];
+                        for (int i = 0; i < managers.Length; i ++)
                         {
-                            if (ee[i].tag.ToLower().Contains("root"))
+                            if (managers[i].tag.ToLower().Contains("root"))
                             {
-                                _main = ee[i];
+                                _main = managers[i];
                                 break;
                             }
                         }
@@ -334,7 +334,7 @@ namespace SelbeRix.UI
             return currentScreen;
         }
 
-        //similar class mehtods, screen transition
+        //similar class methods, screen transition
         //---------------------------------------------------------------------------------------------
         ScreenView _previousScreen;
         public ScreenView currentScreen {
@@ -480,7 +480,7 @@ namespace SelbeRix.UI
 			GoToScreen (tmplName, "enter", "exit", args);
 		}
 
-        //similar class mehtods, dialog transition
+        //similar class methods, dialog transition
         //---------------------------------------------------------------------------------------------
         public bool IsDialogOpening()
         {
@@ -901,7 +901,7 @@ namespace SelbeRix.UI
             return dialogList.Count;
         }
 
-        //similar class mehtods, Hud transition
+        //similar class methods, Hud transition
         //---------------------------------------------------------------------------------------------
         void AddHudGroup(PopupViewGroup hgg)
         {
@@ -1136,7 +1136,7 @@ namespace SelbeRix.UI
 			}
 		}
 
-        //similar class mehtods, message
+        //similar class methods, message
         //---------------------------------------------------------------------------------------------
         List<MessageView> messageViewList = new List<MessageView>();
         List<MessageData> stackedMessageList = new List<MessageData>();
