@@ -15,7 +15,7 @@ public class CellBgController3 : MonoBehaviour
 
 	private int[,] calcArray;
 
-	private CellBgController3.GridInfo[,] allGrids;
+	private GridInfo[,] allGrids;
 
 	private int gridRow;
 
@@ -64,17 +64,17 @@ public class CellBgController3 : MonoBehaviour
 	/// </summary>
 	private int[,] ConvertArray(int[,] mapArr)
 	{
-		int length = mapArr.GetLength(0);
-		int length2 = mapArr.GetLength(1);
-		int[,] array = new int[length2, length];
-		for (int i = 0; i < length2; i++)
+		int rows = mapArr.GetLength(0);
+		int cols = mapArr.GetLength(1);
+		int[,] transposed = new int[cols, rows];
+		for (int i = 0; i < cols; i++)
 		{
-			for (int j = 0; j < length; j++)
+			for (int j = 0; j < rows; j++)
 			{
-				array[i, j] = mapArr[j, i];
+				transposed[i, j] = mapArr[j, i];
 			}
 		}
-		return array;
+		return transposed;
 	}
 
 	private void GenerateAllGrids()
@@ -92,15 +92,15 @@ public class CellBgController3 : MonoBehaviour
 		}
 	}
 
-	private void GenerateGridItem(CellBgController3.GridInfo gridInfo)
+	private void GenerateGridItem(GridInfo gridInfo)
 	{
-		GameObject gameObject = Object.Instantiate<GameObject>(this.prefab);
-		CellBgItem3 component = gameObject.GetComponent<CellBgItem3>();
-		component.Init(gridInfo);
-		gameObject.transform.SetParent(this.bgLayer);
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localPosition = this.GetLocalPos(gridInfo.x, gridInfo.y);
-		this.allGameObjects.Add(gameObject);
+		GameObject tile = Object.Instantiate(this.prefab);
+		CellBgItem3 bgItem = tile.GetComponent<CellBgItem3>();
+		bgItem.Init(gridInfo);
+		tile.transform.SetParent(this.bgLayer);
+		tile.transform.localScale = Vector3.one;
+		tile.transform.localPosition = this.GetLocalPos(gridInfo.x, gridInfo.y);
+		this.allGameObjects.Add(tile);
 	}
 
 	/// <summary>
@@ -109,16 +109,16 @@ public class CellBgController3 : MonoBehaviour
 	/// </summary>
 	private Vector3 GetLocalPos(int x, int y)
 	{
-		float num = 266f;
-		Vector3 b = new Vector3(-num, -num, 0f);
-		return this.gameController.basicGrid.GetCell3DPositon(new Vec2(x, y), true) + b;
+		float offset = 266f;
+		Vector3 shift = new Vector3(-offset, -offset, 0f);
+		return this.gameController.basicGrid.GetCell3DPosition(new Vec2(x, y), true) + shift;
 	}
 
 	/// <summary>
 	/// gridRow and gridCol must be set from the padded array before any corner or edge lookup,
 	/// because IsSafePos bounds-checks against them.
 	/// </summary>
-	private CellBgController3.GridInfo[,] InitArray(int[,] mapArr)
+	private GridInfo[,] InitArray(int[,] mapArr)
 	{
 		this.calcArray = this.InitDataArray(mapArr);
 		if (this.calcArray == null)
@@ -127,59 +127,59 @@ public class CellBgController3 : MonoBehaviour
 		}
 		this.gridRow = this.calcArray.GetLength(0);
 		this.gridCol = this.calcArray.GetLength(1);
-		CellBgController3.GridInfo[,] array = new CellBgController3.GridInfo[this.gridRow, this.gridCol];
+		GridInfo[,] grids = new GridInfo[this.gridRow, this.gridCol];
 		for (int i = 0; i < this.gridRow; i++)
 		{
 			for (int j = 0; j < this.gridCol; j++)
 			{
-				CellBgController3.GridInfo gridInfo = new CellBgController3.GridInfo();
+				GridInfo gridInfo = new GridInfo();
 				gridInfo.x = i;
 				gridInfo.y = j;
-				int num = this.calcArray[i, j];
+				int cell = this.calcArray[i, j];
 				// Only empty cells get neighbour details. A value other than 0 or 1 leaves isFull
 				// false and all edges and corners cleared.
-				if (num == 0)
+				if (cell == 0)
 				{
 					gridInfo.isFull = false;
-					gridInfo.topLeft = this.GetCornerMatType(i, j, this.calcArray, CellBgController3.CornerPos.TopLeft);
-					gridInfo.topRight = this.GetCornerMatType(i, j, this.calcArray, CellBgController3.CornerPos.TopRight);
-					gridInfo.btmLeft = this.GetCornerMatType(i, j, this.calcArray, CellBgController3.CornerPos.BtmLeft);
-					gridInfo.btmRight = this.GetCornerMatType(i, j, this.calcArray, CellBgController3.CornerPos.BtmRight);
-					gridInfo.hasTop = this.GetEdgeMatType(i, j, this.calcArray, CellBgController3.EdgePos.Top);
-					gridInfo.hasBtm = this.GetEdgeMatType(i, j, this.calcArray, CellBgController3.EdgePos.Btm);
-					gridInfo.hasLeft = this.GetEdgeMatType(i, j, this.calcArray, CellBgController3.EdgePos.Left);
-					gridInfo.hasRight = this.GetEdgeMatType(i, j, this.calcArray, CellBgController3.EdgePos.Right);
+					gridInfo.topLeft = this.GetCornerMatType(i, j, this.calcArray, CornerPos.TopLeft);
+					gridInfo.topRight = this.GetCornerMatType(i, j, this.calcArray, CornerPos.TopRight);
+					gridInfo.btmLeft = this.GetCornerMatType(i, j, this.calcArray, CornerPos.BtmLeft);
+					gridInfo.btmRight = this.GetCornerMatType(i, j, this.calcArray, CornerPos.BtmRight);
+					gridInfo.hasTop = this.GetEdgeMatType(i, j, this.calcArray, EdgePos.Top);
+					gridInfo.hasBtm = this.GetEdgeMatType(i, j, this.calcArray, EdgePos.Btm);
+					gridInfo.hasLeft = this.GetEdgeMatType(i, j, this.calcArray, EdgePos.Left);
+					gridInfo.hasRight = this.GetEdgeMatType(i, j, this.calcArray, EdgePos.Right);
 				}
-				else if (num == 1)
+				else if (cell == 1)
 				{
 					gridInfo.isFull = true;
 				}
-				array[i, j] = gridInfo;
+				grids[i, j] = gridInfo;
 			}
 		}
-		return array;
+		return grids;
 	}
 
 	/// <summary>
 	/// Returns true when the neighbour in that direction is full. Top is y + 1 and Btm is y - 1. A
 	/// neighbour outside the grid counts as empty.
 	/// </summary>
-	private bool GetEdgeMatType(int i, int j, int[,] tempCalcArray, CellBgController3.EdgePos pos)
+	private bool GetEdgeMatType(int i, int j, int[,] tempCalcArray, EdgePos pos)
 	{
 		bool result = false;
 		Vec2 vec = new Vec2(i, j);
 		switch (pos)
 		{
-		case CellBgController3.EdgePos.Top:
+		case EdgePos.Top:
 			vec.y = j + 1;
 			break;
-		case CellBgController3.EdgePos.Btm:
+		case EdgePos.Btm:
 			vec.y = j - 1;
 			break;
-		case CellBgController3.EdgePos.Left:
+		case EdgePos.Left:
 			vec.x = i - 1;
 			break;
-		case CellBgController3.EdgePos.Right:
+		case EdgePos.Right:
 			vec.x = i + 1;
 			break;
 		}
@@ -196,31 +196,31 @@ public class CellBgController3 : MonoBehaviour
 	/// names follow position in the list, not direction. For example, left and top full with the
 	/// diagonal empty gives HasLeft | HasTop = 5.
 	/// </summary>
-	private CellBgController3.CornerDetail GetCornerDetail(int i, int j, int[,] tempCalcArray, CellBgController3.CornerPos pos)
+	private CornerDetail GetCornerDetail(int i, int j, int[,] tempCalcArray, CornerPos pos)
 	{
-		CellBgController3.CornerDetail cornerDetail = CellBgController3.CornerDetail.None;
+		CornerDetail cornerDetail = CornerDetail.None;
 		List<Vec2> list = new List<Vec2>();
 		switch (pos)
 		{
-		case CellBgController3.CornerPos.TopLeft:
+		case CornerPos.TopLeft:
 			// there are three situations: left, top-left, top
 			list.Add(new Vec2(i - 1, j));
 			list.Add(new Vec2(i - 1, j + 1));
 			list.Add(new Vec2(i, j + 1));
 			break;
-		case CellBgController3.CornerPos.TopRight:
+		case CornerPos.TopRight:
 			// there are three situations: right, top-right, top
 			list.Add(new Vec2(i + 1, j));
 			list.Add(new Vec2(i + 1, j + 1));
 			list.Add(new Vec2(i, j + 1));
 			break;
-		case CellBgController3.CornerPos.BtmLeft:
+		case CornerPos.BtmLeft:
 			// there are three situations: left, btm-left, btm
 			list.Add(new Vec2(i - 1, j));
 			list.Add(new Vec2(i - 1, j - 1));
 			list.Add(new Vec2(i, j - 1));
 			break;
-		case CellBgController3.CornerPos.BtmRight:
+		case CornerPos.BtmRight:
 			// there are three situations: right, btm-right, btm
 			list.Add(new Vec2(i + 1, j));
 			list.Add(new Vec2(i + 1, j - 1));
@@ -241,28 +241,27 @@ public class CellBgController3 : MonoBehaviour
 	/// <summary>
 	/// Index 0, 1 and 2 map to flags 1, 2 and 4. Any other index adds nothing.
 	/// </summary>
-	private CellBgController3.CornerDetail GetCornerDetailType(int i)
+	private CornerDetail GetCornerDetailType(int i)
 	{
-		CellBgController3.CornerDetail result = CellBgController3.CornerDetail.None;
+		CornerDetail result = CornerDetail.None;
 		switch (i)
 		{
 		case 0:
-			result = CellBgController3.CornerDetail.HasLeft;
+			result = CornerDetail.HasLeft;
 			break;
 		case 1:
-			result = CellBgController3.CornerDetail.HasTopLeft;
+			result = CornerDetail.HasTopLeft;
 			break;
 		case 2:
-			result = CellBgController3.CornerDetail.HasTop;
+			result = CornerDetail.HasTop;
 			break;
 		}
 		return result;
 	}
 
-	private CellBgController3.CornerDetail GetCornerMatType(int i, int j, int[,] tempCalcArray, CellBgController3.CornerPos pos)
+	private CornerDetail GetCornerMatType(int i, int j, int[,] tempCalcArray, CornerPos pos)
 	{
-		CellBgController3.CornerDetail cornerDetail = this.GetCornerDetail(i, j, tempCalcArray, pos);
-		return cornerDetail;
+		return this.GetCornerDetail(i, j, tempCalcArray, pos);
 	}
 
 	private bool IsSafePos(int i, int j)
@@ -281,24 +280,24 @@ public class CellBgController3 : MonoBehaviour
 		{
 			return null;
 		}
-		int length = mapArr.GetLength(0);
-		int length2 = mapArr.GetLength(1);
-		int[,] array = new int[length + 2, length2 + 2];
-		for (int i = 0; i < length + 2; i++)
+		int rows = mapArr.GetLength(0);
+		int cols = mapArr.GetLength(1);
+		int[,] padded = new int[rows + 2, cols + 2];
+		for (int i = 0; i < rows + 2; i++)
 		{
-			for (int j = 0; j < length2 + 2; j++)
+			for (int j = 0; j < cols + 2; j++)
 			{
-				array[i, j] = 0;
+				padded[i, j] = 0;
 			}
 		}
-		for (int k = 0; k < length; k++)
+		for (int k = 0; k < rows; k++)
 		{
-			for (int l = 0; l < length2; l++)
+			for (int l = 0; l < cols; l++)
 			{
-				array[k + 1, l + 1] = mapArr[k, l];
+				padded[k + 1, l + 1] = mapArr[k, l];
 			}
 		}
-		return array;
+		return padded;
 	}
 
 	/// <summary>
@@ -347,13 +346,13 @@ public class CellBgController3 : MonoBehaviour
 
 		public int y;
 
-		public CellBgController3.CornerDetail topLeft;
+		public CornerDetail topLeft;
 
-		public CellBgController3.CornerDetail topRight;
+		public CornerDetail topRight;
 
-		public CellBgController3.CornerDetail btmLeft;
+		public CornerDetail btmLeft;
 
-		public CellBgController3.CornerDetail btmRight;
+		public CornerDetail btmRight;
 
 		public bool hasTop;
 

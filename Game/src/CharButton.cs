@@ -34,7 +34,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     [SerializeField]
     public Vec2 real_coordinate; // real coordinate in its Level
 
-    private RectTransform _rectRransform;
+    private RectTransform _rectTransform;
 
     /// <summary>
     /// False while the shrink or shuffle-out tween runs, so a pooled tile is not reclaimed
@@ -44,7 +44,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     {
         get
         {
-            if (this.state == CharButton.State.EliminateTween)
+            if (this.state == State.EliminateTween)
             {
                 return false;
             }
@@ -56,16 +56,16 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     {
         get
         {
-            if (!this._rectRransform)
+            if (!this._rectTransform)
             {
-                this._rectRransform = GetComponent<RectTransform>();
+                this._rectTransform = GetComponent<RectTransform>();
             }
-            return this._rectRransform;
+            return this._rectTransform;
         }
     }
 
     private ButterflyCoinItem butterflyCoinItem;	// 金币动画
-    private PuzzleStarItem puzzleStartItem;
+    private PuzzleStarItem puzzleStarItem;
     private NormalCoinItem normalCoinItem;	// 奖励的事物Item
     public ButterflyCoinItem ButterflyCoin
     {
@@ -78,7 +78,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     {
         get
         {
-            return this.puzzleStartItem;
+            return this.puzzleStarItem;
         }
     }
     public NormalCoinItem NormalCoin
@@ -99,7 +99,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         s_globalColorIndex = 0;
     }
 
-    private int _colorIndex = -1; // those without specail char bottom will be -1
+    private int _colorIndex = -1; // those without special char bottom will be -1
     public int ColorIndex { get { return this._colorIndex; } }
 
     private Vector3 _coverScaleOriginal = 1.0f * Vector3.one;
@@ -290,7 +290,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     /// </summary>
     public void Reset()
     {
-        this._state = CharButton.State.Free;
+        this._state = State.Free;
         this.hinted = false;
         this._colorIndex = -1;
         SetTweenComplete();
@@ -320,7 +320,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         triggerArea.gameObject.SetActive(enabled);
     }
 
-    public void SetDisableAndRecycable()
+    public void SetDisableAndRecyclable()
     {
         this.SetRecyclable();
         this.gameObject.SetActive(false);
@@ -365,7 +365,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
                 // All three lookups run on purpose. Only the components present on the loaded
                 // prefab are non-null.
                 this.butterflyCoinItem = nc.GetComponent<ButterflyCoinItem>();
-                this.puzzleStartItem = nc.GetComponent<PuzzleStarItem>();
+                this.puzzleStarItem = nc.GetComponent<PuzzleStarItem>();
                 this.normalCoinItem = nc.GetComponent<NormalCoinItem>();
             }
             else
@@ -376,7 +376,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         else
         {
             this.butterflyCoinItem = null;
-            this.puzzleStartItem = null;
+            this.puzzleStarItem = null;
             this.normalCoinItem = null;
             Utility.RemoveAllChildren(this.rewardLayer);
         }
@@ -385,8 +385,8 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         {
             if (this.butterflyCoinItem != null)
                 this.butterflyCoinItem.showCoin(true);
-            if (this.puzzleStartItem != null)
-                this.puzzleStartItem.showCoin(true);
+            if (this.puzzleStarItem != null)
+                this.puzzleStarItem.showCoin(true);
             if (this.normalCoinItem != null)
                 this.normalCoinItem.showCoin(true);
         }
@@ -394,8 +394,8 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         {
             if (this.butterflyCoinItem != null)
                 this.butterflyCoinItem.showCoin(false);
-            if (this.puzzleStartItem != null)
-                this.puzzleStartItem.showCoin(false);
+            if (this.puzzleStarItem != null)
+                this.puzzleStarItem.showCoin(false);
             if (this.normalCoinItem != null)
                 this.normalCoinItem.showCoin(false);
         }
@@ -409,8 +409,8 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     {
         if (this.butterflyCoinItem != null)
             StartCoroutine(this.butterflyCoinItem.ShowFadeEffect(isShow));
-        else if (this.puzzleStartItem != null)
-            StartCoroutine(this.puzzleStartItem.ShowFadeEffect(isShow));
+        else if (this.puzzleStarItem != null)
+            StartCoroutine(this.puzzleStarItem.ShowFadeEffect(isShow));
         else if (this.normalCoinItem != null)
             StartCoroutine(this.normalCoinItem.ShowFadeEffect(isShow));
         else
@@ -427,11 +427,11 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     /// </summary>
     public void OnEffectivePress(int colorIndex = -1, bool isManual = true)
     {
-        if (this._state != CharButton.State.Pressed)
+        if (this._state != State.Pressed)
         {
             if (isManual)
             {
-                this._state = CharButton.State.Pressed;
+                this._state = State.Pressed;
             }
 
             // With special first letters off, every press uses colour 0.
@@ -453,7 +453,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
             this.textChar.color = MonoSingleton<GameTween>.Instance.CharacterButtonPressedColor;
 
 
-            this.onNewAddEffecttivePress(isManual);
+            this.onNewAddEffectivePress(isManual);
         }
     }
 
@@ -484,7 +484,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     /// colorIndex -1 uses white. Hiding keeps the RGB and sets alpha to 0, so a fade-out tweens
     /// only transparency.
     /// </summary>
-    public void showShadowLight(bool isShow, int colorIndex, bool withAnimal)
+    public void showShadowLight(bool isShow, int colorIndex, bool withAnimation)
     {
         Color targetDark = Color.white;
         Color targetLight = Color.white;
@@ -504,7 +504,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         // playing.
         imageShadowDark.DOKill();
         imageShadowLight.DOKill();
-        if (withAnimal)
+        if (withAnimation)
         {
             imageShadowDark.DOColor(targetDark, 200 * 0.001f);
             imageShadowLight.DOColor(targetLight, 200 * 0.001f);
@@ -517,7 +517,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
 
     }
 
-    public void onNewAddEffecttivePress(bool isManual)
+    public void onNewAddEffectivePress(bool isManual)
     {
         if (isManual)
         {
@@ -531,7 +531,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     /// </summary>
     public void OnCancelPress()
     {
-        if (this._state == CharButton.State.Pressed)
+        if (this._state == State.Pressed)
         {
             this._state = hinted ? State.Hinted : State.Unpressed;
             this.coverImage.gameObject.SetActive(false);
@@ -543,12 +543,12 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
                 this.coverImage.sprite = GameSprites.Instance.charBottomNormal;
             }
 
-            if (this._state == CharButton.State.Unpressed)
+            if (this._state == State.Unpressed)
             {
                 this.textChar.color = MonoSingleton<GameTween>.Instance.CharacterButtonUnpressedColor;
             }
 
-            if (this._state == CharButton.State.Hinted)
+            if (this._state == State.Hinted)
             {
                 this.textChar.color = MonoSingleton<GameTween>.Instance.CharacterButtonHintedColor;
             }
@@ -611,7 +611,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     /// </summary>
     public void OnEliminateTween()
     {
-        this._state = CharButton.State.EliminateTween;
+        this._state = State.EliminateTween;
         this.triggerArea.gameObject.SetActive(false);
         transform.DOScale(Vector3.zero, 0.2f).OnComplete(this.OnEliminateTweenFinish);
     }
@@ -619,8 +619,8 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     private void OnEliminateTweenFinish()
     {
         this.SetTweenComplete();
-        this._state = CharButton.State.Free;
-        this.SetDisableAndRecycable();
+        this._state = State.Free;
+        this.SetDisableAndRecyclable();
     }
 
     /// <summary>
@@ -629,7 +629,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     /// </summary>
     public void OnShuffleDisappearTween()
     {
-        this._state = CharButton.State.EliminateTween;
+        this._state = State.EliminateTween;
         this.triggerArea.gameObject.SetActive(false);
         transform.DORotate(new Vector3(0, 0, 180), 0.4f);
         transform.DOScale(Vector3.zero, 0.4f);
@@ -682,7 +682,7 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
     {
         float t = 0.08f;
         Transform t1 = content.transform;
-        DG.Tweening.Sequence s = DOTween.Sequence();
+        Sequence s = DOTween.Sequence();
         s.Append(t1.DOLocalRotate(new Vector3(0, 0, 7), t)).Append(t1.DOLocalRotate(new Vector3(0, 0, -7), t)).
             Append(t1.DOLocalRotate(new Vector3(0, 0, 5.6f), t)).Append(t1.DOLocalRotate(new Vector3(0, 0, -5.6f), t)).
             Append(t1.DOLocalRotate(new Vector3(0, 0, +2.8f), t)).Append(t1.DOLocalRotate(new Vector3(0, 0, -2.8f), t)).
@@ -721,16 +721,14 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
         yield return true;
     }
 
-    // -----------------------4. MessageEventMgr-----------------------------
+    // ----------------------- MessageEventMgr-----------------------------
     public IList<string> ListNotificationInterests()
     {
         // These names must match the cases handled in handleNotification.
-        IList<string> ret;
         List<string> tempList = new List<string>();
         tempList.Add("msg_level_on_load");
         tempList.Add("msg_levelinitdropover");
-        ret = tempList;
-        return ret;
+        return tempList;
     }
 
     public void handleNotification(MessageEvent notification)

@@ -18,7 +18,7 @@ public class BasicGrid : MonoBehaviour
     /// <summary>
     /// The cell's position in the grid's own space when isLocal, else in the world.
     /// </summary>
-    public Vector3 GetCell3DPositon(Vec2 cell, bool isLocal)
+    public Vector3 GetCell3DPosition(Vec2 cell, bool isLocal)
     {
         Vector3 local = new Vector3(cell.x * cellSize, cell.y * cellSize, 0f);
         return isLocal ? local : transform.TransformPoint(local);

@@ -100,7 +100,7 @@ public class BoardExample
             b.InitWithButtonID(c.id);
             b.real_coordinate = new Vec2(c.X, c.Y);
             b.transform.SetParent(gameController.transform, false);
-            b.transform.localPosition = gameController.basicGrid.GetCell3DPositon(b.real_coordinate, true);
+            b.transform.localPosition = gameController.basicGrid.GetCell3DPosition(b.real_coordinate, true);
             rows.AddCell(b);
             buttons.Add(b);
         }
