@@ -307,8 +307,6 @@ public class CharButton : MonoRecyclableObject, IMessageObserver
 
         this.textChar.color = MonoSingleton<GameTween>.Instance.CharacterButtonUnpressedColor;
 
-        ColorThemeType themeType = LevelDataMgr.Instance.TopColorTheme;
-
         this.coverImage.transform.localScale = this._coverScaleOriginal;
 
         // Snaps content back to rest without a tween.

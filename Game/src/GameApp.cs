@@ -24,8 +24,3 @@ public static class GameConst
     /// </summary>
     public static bool ShowConnectArrow = true;
 }
-
-public enum ColorThemeType
-{
-    Default
-}

@@ -23,8 +23,6 @@ public class LevelDataMgr
 
     public LevelData CurrentLevel { get; private set; }
 
-    public ColorThemeType TopColorTheme = ColorThemeType.Default;
-
     /// <summary>
     /// Returns the level, or null when its list has no such id.
     /// </summary>
