@@ -82,11 +82,7 @@ public class EncryptScript
 
         // The header and the XORed chars are turned into UTF-8 bytes. The caller has to decode
         // these bytes back to a string before passing them to DecryptByKey.
-        byte[] encodeData1 = Encoding.UTF8.GetBytes(newString);
-
-
-
-        return encodeData1;
+        return Encoding.UTF8.GetBytes(newString);
 
     }
 

@@ -259,7 +259,7 @@ namespace SelbeRix.UI
 
                 if (tmpl != null && tmpl.value != null)
                 {
-                    instView = GenerateView<T>(layer, tmpl.name, (RectTransform)tmpl.value);
+                    instView = GenerateView<T>(layer, tmpl.name, tmpl.value);
                     instView.SetTemplateName(tmpl.name);
                 }
             }

@@ -19,8 +19,7 @@ namespace SelbeRix.Word
         {
             TextAsset textAsset = ResourcesLoad<TextAsset>(filePath);
             // Json 转换为 Model 类
-            T t = JsonUtility.FromJson<T>(textAsset.text);
-            return t;
+            return JsonUtility.FromJson<T>(textAsset.text);
         }
 
 
@@ -90,8 +89,7 @@ namespace SelbeRix.Word
         /// </summary>
         public static List<T> ListMerge<T>(List<T> aList, List<T> bList)
         {
-            List<T> mergeList = aList.Union(bList).ToList();
-            return mergeList;
+            return aList.Union(bList).ToList();
         }
     }
 }
